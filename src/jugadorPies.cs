@@ -80,6 +80,7 @@ public class jugadorPies : MonoBehaviour
             }
             else
             {
+                inputy.MoverAdicionalY(1);
                 starWarsSonido.pitch = 1;
                 contadorParaguas = -1;
             }
@@ -390,6 +391,7 @@ public class jugadorPies : MonoBehaviour
 
         nivel = 0;
         nivelAparente = 0;
+        bloquePapi.actualizarTamanoPlataforma();
     }
 
     public void picar()
@@ -481,8 +483,6 @@ public class jugadorPies : MonoBehaviour
         }
         else if (contadorParaguas >= segundosParaguas)
         {
-            // Restores normal vertical movement before the setter sets the timer back to -1.
-            inputy.MoverAdicionalY(1);
             Enparaguado = false;
         }
 
