@@ -35,9 +35,9 @@ public class Escena
         jugador.meshAEstrellar = Nuevo<SkinnedMeshRenderer>("Cuerpo", jugador.cuerpazo);
         jugador.meshACangrejar = jugador.meshAEstrellar;
         Nuevo<SkinnedMeshRenderer>("Cabeza", jugador.cuerpazo);
-        jugador.matOrig = new Material { name = "Original" };
-        jugador.rainbowEstrellaMaterial = new Material { name = "Arcoiris" };
-        jugador.cangrejoMaterial = new Material { name = "Cangrejo" };
+        jugador.matOrig = new Material();
+        jugador.rainbowEstrellaMaterial = new Material();
+        jugador.cangrejoMaterial = new Material();
         jugador.meshAEstrellar.material = jugador.matOrig;
 
         jugador.sonidosInicial = Objeto("SonidosInicial");
@@ -99,8 +99,8 @@ public class Escena
         terreno.bloquePrefab = Nuevo<Bloque>("BloquePrefab");
         terreno.bloquePrefab.gameObject.AddComponent<Collider>();
         terreno.bloquePrefab.gameObject.AddComponent<Renderer>();
-        terreno.bloquePrefab.materialTransparente = new Material { name = "Transparente" };
-        terreno.cantidadPiezas = 8;
+        terreno.bloquePrefab.materialTransparente = new Material();
+        terreno.cantidadPiezas = 12;
         terreno.espaciadoPiezas = 1.5f;
 
         tie = Nuevo<tieFighter>("TieFighter");
@@ -112,7 +112,7 @@ public class Escena
 
     public void Esperar(float segundos)
     {
-        for (float t = 0; t < segundos - segundosFotograma / 2; t += segundosFotograma)
+        for (int i = 0; i < System.Math.Round(segundos / segundosFotograma); i++)
             EngineStandIn.Frame(segundosFotograma);
     }
 
