@@ -64,7 +64,6 @@ public class Escena
         jugador.animatorCarlos = carlos.AddComponent<Animator>();
         jugador.animatorNovia = Nuevo<Animator>("Novia");
         jugador.mainCam = Nuevo<CinemachineVirtualCamera>("MainCam");
-        jugador.mainCam.Priority = 10;
         jugador.circulanteCam = Nuevo<CinemachineVirtualCamera>("CirculanteCam");
         jugador.catalejoCam = Nuevo<CinemachineVirtualCamera>("CatalejoCam");
         jugador.dolly = Nuevo<CinemachineDollyCart>("Dolly");

@@ -38,7 +38,7 @@ namespace UnityEngine
 
         public static void Destroy(Object obj)
         {
-            GameObject go = obj as GameObject ?? ((Component)obj).gameObject;
+            GameObject go = obj as GameObject ?? (obj as Component).gameObject;
             go.transform.parent = null;
             foreach (Transform t in go.GetComponentsInChildren<Transform>())
                 EngineStandIn.scripts.RemoveAll(s => s.gameObject == t.gameObject);
