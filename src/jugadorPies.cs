@@ -217,9 +217,15 @@ public class jugadorPies : MonoBehaviour
                 estrellaSonido.Play();
                 starWarsSonido.volume = 0.25f;
                 meshAEstrellar.material = rainbowEstrellaMaterial;
-                // Only switching on is handled here; Update restores the material, sound and flag
-                // when the timer runs out.
                 contadorEstrella = 0;
+            }
+            else
+            {
+                contadorEstrella = -1;
+                estrella.SetActive(false);
+                meshAEstrellar.material = matOrig;
+                starWarsSonido.volume = 1;
+                estrellaSonido.Stop();
             }
 
 
@@ -250,6 +256,14 @@ public class jugadorPies : MonoBehaviour
                 starWarsSonido.volume = 0.25f;
                 meshACangrejar.material = cangrejoMaterial;
                 contadorCangrejo = 0;
+            }
+            else
+            {
+                contadorCangrejo = -1;
+                cangrejo.SetActive(false);
+                meshACangrejar.material = matOrig;
+                starWarsSonido.volume = 1;
+                cangrejoSonido.Stop();
             }
         }
     }
