@@ -146,22 +146,22 @@ public class jugadorPies : MonoBehaviour
     {
         for (int i = 0; i < cantidad; i++)
         {
-            GameObject sombreroch;
+            GameObject sombreroNuevo;
 
             if (sombreros.Count <= 0)
             {
                 sombrero.SetActive(true);
-                sombreroch = Instantiate<GameObject>(sombreroPrefab, sombrero.transform);
+                sombreroNuevo = Instantiate<GameObject>(sombreroPrefab, sombrero.transform);
             }
             else
             {
                 // Each new hat is parented to the first child of the previous hat, so the hats
                 // stack as a chain with the base sombrero as the root.
-                sombreroch = Instantiate<GameObject>(sombreroPrefab, sombreros[sombreros.Count-1].transform.GetChild(0));
+                sombreroNuevo = Instantiate<GameObject>(sombreroPrefab, sombreros[sombreros.Count-1].transform.GetChild(0));
                 
             }
 
-            sombreros.Add(sombreroch);
+            sombreros.Add(sombreroNuevo);
         }
 
         objetoSonido.Play();
@@ -169,7 +169,7 @@ public class jugadorPies : MonoBehaviour
 
     public void quitarSombreros(int cantidad)
     {
-        int cantidaddd = cantidad;
+        int cantidadAQuitar = cantidad;
 
         // Asking for at least as many hats as exist clears them all and hides the base; the sound
         // plays only in this case.
@@ -177,13 +177,13 @@ public class jugadorPies : MonoBehaviour
         {
             sombrero.SetActive(false);
             quitarSonido.Play();
-            cantidaddd = sombreros.Count;
+            cantidadAQuitar = sombreros.Count;
         }
 
-        int kanta = sombreros.Count;
+        int totalSombreros = sombreros.Count;
         // Removes from the top of the chain down, so parents outlive their children until each is
         // destroyed.
-        for (int i = kanta - 1; i >= (kanta - cantidaddd); i--)
+        for (int i = totalSombreros - 1; i >= (totalSombreros - cantidadAQuitar); i--)
         {
             Destroy(sombreros[i]);
             sombreros.RemoveAt(i);
