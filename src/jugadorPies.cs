@@ -334,7 +334,7 @@ public class jugadorPies : MonoBehaviour
             {
                 // The left block lags the right by one level, so it sits one step higher; with
                 // alturaPorNivel 0.5 and nivel 3 it goes to y = 0.5 - 1.5 = -1.0.
-                bloque.transform.localPosition = new Vector3(0, (alturaPorNivel) - ((alturaPorNivel) * (nivel)), 0);
+                bloque.transform.localPosition = new Vector3(0, alturaPorNivel - alturaPorNivel * nivel, 0);
             }
             else
                 bloque.transform.localPosition = Vector3.zero;
